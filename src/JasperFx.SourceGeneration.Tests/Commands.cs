@@ -76,6 +76,12 @@ public class MembersInput : BaseInput
 
     [Description("How many times")]
     public int RepeatFlag { get; set; }
+
+    [Description("Kept in C:\\logs\n\"as is\"")]
+    public string[] FilesFlag { get; set; } = [];
+
+    public string Owner { get; private set; } = "";
+    public string Origin { get; init; } = "";
 }
 
 public abstract class CommandBase<TInput> : JasperFxCommand<TInput>

@@ -11,6 +11,7 @@ public class InputParserTests
         Assert.NotNull(GeneratedParserRegistry.TryGetHandlers(typeof(ArgumentsInput)));
         Assert.NotNull(GeneratedParserRegistry.TryGetHandlers(typeof(FlagsInput)));
         Assert.NotNull(GeneratedParserRegistry.TryGetHandlers(typeof(MembersInput)));
+        Assert.NotNull(GeneratedParserRegistry.TryGetHandlers(typeof(Other.MembersInput)));
 
         Assert.Null(GeneratedParserRegistry.TryGetHandlers(typeof(AbstractOnlyInput)));
         Assert.Null(GeneratedParserRegistry.TryGetHandlers(typeof(UnboundInput)));
@@ -78,15 +79,18 @@ public class InputParserTests
     [Fact]
     public void binds_fields_and_base_members_and_skips_ignored_ones()
     {
-        var input = InputParser.Parse<MembersInput>(["home", "--repeat", "2", "--debug"]);
+        var input = InputParser.Parse<MembersInput>(["home", "--repeat", "2", "--debug", "--files", "a", "b"]);
 
         Assert.Equal("home", input.Target);
         Assert.Equal(2, input.RepeatFlag);
         Assert.True(input.DebugFlag);
+        Assert.Equal(["a", "b"], input.FilesFlag);
+        Assert.Equal("away", InputParser.Parse<Other.MembersInput>(["away"]).Target);
 
         var handlers = GeneratedParserRegistry.TryGetHandlers(typeof(MembersInput))!;
-        Assert.Equal(["Target", "RepeatFlag", "DebugFlag"], handlers.Select(h => h.MemberName));
-        Assert.Equal(["Target", "How many times", "DebugFlag"], handlers.Select(h => h.Description));
+        Assert.Equal(["Target", "RepeatFlag", "FilesFlag", "DebugFlag"], handlers.Select(h => h.MemberName));
+        Assert.Equal(["Target", "How many times", "Kept in C:\\logs\n\"as is\"", "DebugFlag"],
+            handlers.Select(h => h.Description));
     }
 
     [Theory]

@@ -75,6 +75,11 @@ internal sealed class MemberParseInfo
     /// For the enumerable handler kinds: the element type the collection holds.
     /// </summary>
     public string? ElementTypeFullName { get; set; }
+
+    /// <summary>
+    /// True when that element type is an enum.
+    /// </summary>
+    public bool ElementIsEnum { get; set; }
 }
 
 /// <summary>

@@ -78,8 +78,8 @@ public sealed class InputParserGenerator : IIncrementalGenerator
 
     private static string GetSafeTypeName(INamedTypeSymbol type)
     {
-        // Handles nested types and generic names
-        return type.ToDisplayString(SymbolDisplayFormat.MinimallyQualifiedFormat)
+        // Handles namespaces, nested types and generic names
+        return type.ToDisplayString(SymbolDisplayFormat.CSharpErrorMessageFormat)
             .Replace(".", "_")
             .Replace("<", "_")
             .Replace(">", "_")
@@ -100,7 +100,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 if (member is IPropertySymbol prop)
                 {
                     if (prop.IsStatic || prop.DeclaredAccessibility != Accessibility.Public) continue;
-                    if (prop.SetMethod is null) continue; // must be settable
+                    if (prop.SetMethod is not { DeclaredAccessibility: Accessibility.Public, IsInitOnly: false }) continue; // must be publicly settable
                     if (!seen.Add(prop.Name)) continue; // duplicate (via base class)
 
                     var info = AnalyzeMember(prop.Name, prop.Type, prop.GetAttributes(), false);
@@ -201,6 +201,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
             IsEnum = isEnum,
             IsNullable = type.NullableAnnotation == NullableAnnotation.Annotated || IsNullableValueType(type),
             ElementTypeFullName = elementType,
+            ElementIsEnum = isEnumerable && GetEnumerableElementType(type)?.TypeKind == TypeKind.Enum,
             IsNumeric = IsNumericType(type)
         };
     }
@@ -393,7 +394,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
         };
     }
 
-    private static string GetElementConverterExpression(string elementType)
+    private static string GetElementConverterExpression(string elementType, bool isEnum)
     {
         return elementType switch
         {
@@ -401,7 +402,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
             "int" or "global::System.Int32" => "s => int.Parse(s)",
             "long" or "global::System.Int64" => "s => long.Parse(s)",
             "global::System.Guid" => "s => global::System.Guid.Parse(s)",
-            _ => elementType.Contains("Enum") 
+            _ => isEnum && elementType.Contains("Enum")
                 ? $"s => ({elementType})global::System.Enum.Parse(typeof({elementType}), s)" 
                 : $"s => ({elementType})new global::JasperFx.CommandLine.Internal.Conversion.Conversions().FindConverter(typeof({elementType}))!(s)"
         };
@@ -465,7 +466,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
         var targetTypeName = input.InputTypeFullName;
         var objCast = $"((" + targetTypeName + ")obj)";
         var setter = member.IsField ? $"{objCast}.{member.Name}" : $"{objCast}.{member.Name}";
-        var description = member.Description.Replace("\"", "\\\"");
+        var description = SymbolDisplay.FormatLiteral(member.Description, false).Replace("\"", "\\\"");
 
         switch (member.HandlerKind)
         {
@@ -498,21 +499,21 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 break;
             case HandlerKind.EnumerableArgument:
                 var elementType = member.ElementTypeFullName ?? "object";
-                var eArgConverter = GetElementConverterExpression(elementType);
+                var eArgConverter = GetElementConverterExpression(elementType, member.ElementIsEnum);
                 sb.AppendLine($"            new GeneratedEnumerableArgument<{elementType}>(");
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
-                sb.AppendLine($"                (obj, val) => {setter} = val,");
+                sb.AppendLine($"                (obj, val) => {setter} = val{(member.TypeFullName.TrimEnd('?').EndsWith("[]") ? ".ToArray()" : "")},");
                 sb.AppendLine($"                {eArgConverter}),");
                 break;
             case HandlerKind.EnumerableFlag:
                 var eElemType = member.ElementTypeFullName ?? "object";
-                var eFlagConverter = GetElementConverterExpression(eElemType);
+                var eFlagConverter = GetElementConverterExpression(eElemType, member.ElementIsEnum);
                 sb.AppendLine($"            new GeneratedEnumerableFlag<{eElemType}>(");
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                (obj, val) => {setter} = val,");
+                sb.AppendLine($"                (obj, val) => {setter} = val{(member.TypeFullName.TrimEnd('?').EndsWith("[]") ? ".ToArray()" : "")},");
                 sb.AppendLine($"                {eFlagConverter}),");
                 break;
             case HandlerKind.DictionaryFlag:
