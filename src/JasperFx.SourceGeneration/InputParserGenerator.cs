@@ -467,6 +467,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
         var objCast = $"((" + targetTypeName + ")obj)";
         var setter = member.IsField ? $"{objCast}.{member.Name}" : $"{objCast}.{member.Name}";
         var description = SymbolDisplay.FormatLiteral(member.Description, false).Replace("\"", "\\\"");
+        var listValue = member.TypeFullName.TrimEnd('?').EndsWith("[]") ? "val.ToArray()" : "val";
 
         switch (member.HandlerKind)
         {
@@ -503,7 +504,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"            new GeneratedEnumerableArgument<{elementType}>(");
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
-                sb.AppendLine($"                (obj, val) => {setter} = val{(member.TypeFullName.TrimEnd('?').EndsWith("[]") ? ".ToArray()" : "")},");
+                sb.AppendLine($"                (obj, val) => {setter} = {listValue},");
                 sb.AppendLine($"                {eArgConverter}),");
                 break;
             case HandlerKind.EnumerableFlag:
@@ -513,7 +514,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                (obj, val) => {setter} = val{(member.TypeFullName.TrimEnd('?').EndsWith("[]") ? ".ToArray()" : "")},");
+                sb.AppendLine($"                (obj, val) => {setter} = {listValue},");
                 sb.AppendLine($"                {eFlagConverter}),");
                 break;
             case HandlerKind.DictionaryFlag:
