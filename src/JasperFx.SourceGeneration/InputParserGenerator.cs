@@ -463,9 +463,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
 
     private static void EmitHandler(System.Text.StringBuilder sb, InputModelInfo input, MemberParseInfo member)
     {
-        var targetTypeName = input.InputTypeFullName;
-        var objCast = $"((" + targetTypeName + ")obj)";
-        var setter = member.IsField ? $"{objCast}.{member.Name}" : $"{objCast}.{member.Name}";
+        var setter = $"(({input.InputTypeFullName})obj).{member.Name}";
         var description = SymbolDisplay.FormatLiteral(member.Description, false).Replace("\"", "\\\"");
         var listValue = member.TypeFullName.TrimEnd('?').EndsWith("[]") ? "val.ToArray()" : "val";
 
