@@ -463,7 +463,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
 
     private static void EmitHandler(System.Text.StringBuilder sb, InputModelInfo input, MemberParseInfo member)
     {
-        var setter = $"(({input.InputTypeFullName})obj).{member.Name}";
+        var memberAccess = $"(({input.InputTypeFullName})obj).{member.Name}";
         var description = SymbolDisplay.FormatLiteral(member.Description, false).Replace("\"", "\\\"");
         var listValue = member.TypeFullName.TrimEnd('?').EndsWith("[]") ? "val.ToArray()" : "val";
 
@@ -474,7 +474,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                obj => {setter} = true),");
+                sb.AppendLine($"                obj => {memberAccess} = true),");
                 break;
             case HandlerKind.Flag:
                 var converter = GetConverterExpression(member);
@@ -482,7 +482,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                (obj, val) => {setter} = val,");
+                sb.AppendLine($"                (obj, val) => {memberAccess} = val,");
                 sb.AppendLine($"                {converter},");
                 sb.AppendLine($"                isEnum: {(member.IsEnum ? "true" : "false")}),");
                 break;
@@ -491,7 +491,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"            new GeneratedArgument<{member.TypeFullName}>(");
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
-                sb.AppendLine($"                (obj, val) => {setter} = val,");
+                sb.AppendLine($"                (obj, val) => {memberAccess} = val,");
                 sb.AppendLine($"                {argConverter},");
                 sb.AppendLine($"                isEnum: {(member.IsEnum ? "true" : "false")},");
                 sb.AppendLine($"                isNumeric: {(member.IsNumeric ? "true" : "false")}),");
@@ -502,7 +502,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"            new GeneratedEnumerableArgument<{elementType}>(");
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
-                sb.AppendLine($"                (obj, val) => {setter} = {listValue},");
+                sb.AppendLine($"                (obj, val) => {memberAccess} = {listValue},");
                 sb.AppendLine($"                {eArgConverter}),");
                 break;
             case HandlerKind.EnumerableFlag:
@@ -512,7 +512,7 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                (obj, val) => {setter} = {listValue},");
+                sb.AppendLine($"                (obj, val) => {memberAccess} = {listValue},");
                 sb.AppendLine($"                {eFlagConverter}),");
                 break;
             case HandlerKind.DictionaryFlag:
@@ -520,8 +520,8 @@ public sealed class InputParserGenerator : IIncrementalGenerator
                 sb.AppendLine($"                \"{member.Name}\",");
                 sb.AppendLine($"                \"{description}\",");
                 sb.AppendLine($"                new FlagAliases {{ LongForm = \"{member.LongForm}\", ShortForm = \"{member.ShortForm}\", LongFormOnly = {(member.LongFormOnly ? "true" : "false")} }},");
-                sb.AppendLine($"                obj => {setter} as System.Collections.Generic.IDictionary<string, string>,");
-                sb.AppendLine($"                (obj, val) => {setter} = ({member.TypeFullName})val),");
+                sb.AppendLine($"                obj => {memberAccess} as System.Collections.Generic.IDictionary<string, string>,");
+                sb.AppendLine($"                (obj, val) => {memberAccess} = ({member.TypeFullName})val),");
                 break;
         }
     }
